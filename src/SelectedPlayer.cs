@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class SelectedPlayer : MonoBehaviour {
+
+	public GameObject[] players;
+
+	// Use this for initialization
+	void Start () {
+		// Overwrites any earlier choice with a random fighter, 1 to 4, who gets player control
+		// while the other three run on AI.
+		SelectedOfflineUser.selected_user = Random.Range (1, 5);
+		for (int i = 1; i < 5; i++) {
+			if (i == SelectedOfflineUser.selected_user) {
+				players [i].GetComponent<EnemyAI> ().enabled = false;
+				players [i].GetComponent<PlayerManager> ().enabled = true;
+			} else {
+				players [i].GetComponent<EnemyAI> ().enabled = true;
+				players [i].GetComponent<PlayerManager> ().enabled = false;
+			}
+		}
+	}
+}
