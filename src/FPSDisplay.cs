@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds the id of the running online game.
+/// </summary>
+public static class FPSDisplay
+{
+    public static string id;
+}

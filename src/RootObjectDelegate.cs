@@ -1,0 +1,4 @@
+/// <summary>
+/// Handler of every message the game server sends, as AsynchronousClient parses it.
+/// </summary>
+public delegate void RootObjectDelegate(AsynchronousClient.RootObject rootObject);
