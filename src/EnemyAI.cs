@@ -69,6 +69,7 @@ public class EnemyAI : MonoBehaviour
 		if(alive && BattleFieldManager.players_left == 1)
 		{
 			alive = false;
+			TheTimer.winner = gameObject.name;
 			transform.GetChild(1).transform.GetChild(3).GetComponent<Animator>().Play("Winner pose");
 			StartCoroutine(MatchEnded());
 		}

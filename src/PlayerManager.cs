@@ -87,6 +87,7 @@ public class PlayerManager : MonoBehaviour {
 		// ShowGameOver starting again on later frames.
 		if (alive && BattleFieldManager.players_left == 1) {
 			alive = false;
+			TheTimer.winner = gameObject.name;
 			this.transform.GetChild(1).transform.GetChild(3).GetComponent<Animator>().Play("Winner pose");
 			// Called with players_left still at 1, so the winner's place is 1.
 			StartCoroutine(ShowGameOver(BattleFieldManager.players_left));

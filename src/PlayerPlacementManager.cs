@@ -155,7 +155,7 @@ public class PlayerPlacementManager : MonoBehaviour {
 
 			for (int i = 1; i < placement.Count; i++) {
 
-				ChooseValidTile (placement[i]);
+				ChooseValidTile (placement[i], placement[0]);
 
 				yield return new WaitForSeconds (0);
 			}
@@ -167,19 +167,19 @@ public class PlayerPlacementManager : MonoBehaviour {
 	/// the board and not taken. If no tile qualifies, the recursion never stops and ends in a stack
 	/// overflow.
 	/// </summary>
-	void ChooseValidTile(GameObject obj) {
+	void ChooseValidTile(GameObject obj, GameObject winner) {
 		int x = Random.Range (-1, 2);
 		int z = Random.Range (-1, 2);
 
 		if (obj.transform.position.x+x > 14 || obj.transform.position.x+x < 0 || obj.transform.position.z+z > 4 || obj.transform.position.z+z < 0 || player_locations[Mathf.RoundToInt(obj.transform.position.x+x),Mathf.RoundToInt(obj.transform.position.z+z)] == 1) {
-			ChooseValidTile (obj);
+			ChooseValidTile (obj, winner);
 		} else {
 			obj.transform.GetChild (1).transform.GetChild (3).GetComponent<Animator> ().Play ("Lost fight");
 			obj.transform.position = new Vector3 (Mathf.RoundToInt (obj.transform.position.x + x), 0, (float)Mathf.RoundToInt (obj.transform.position.z + z));
 			player_locations[(int)obj.transform.position.x,(int)obj.transform.position.z] = 1;
-			// The loser faces winner_list[0] even when pushed from the fight in winner_list2.
-			if (winner_list [0].transform.position != Vector3.zero) {
-				Vector3 relativePos = winner_list[0].transform.position - obj.transform.position;
+			// The loser faces the winner of its own fight.
+			if (winner.transform.position != Vector3.zero) {
+				Vector3 relativePos = winner.transform.position - obj.transform.position;
 				obj.transform.GetChild (1).transform.GetChild (3).transform.rotation = Quaternion.LookRotation (relativePos);
 			}
 		}

@@ -227,11 +227,11 @@ public class PowerUpManager : MonoBehaviour {
 						}
 					} else {
 						players[sequence[random_player]].transform.GetChild(0).GetComponent<FightNumber>().info = "FROSTBITE";
+						// enemies is a field, so it is cleared before this fighter's three
+						// opponents are added.
+						enemies.Clear();
 						foreach(GameObject obj in players) {
 							if(obj != players[sequence[random_player]]) {
-								// enemies is a field and is never cleared here, so it keeps
-								// growing with duplicates across triggers; picks stay uniform per
-								// fighter only while every add is the same three.
 								enemies.Add(obj);
 							}
 						}

@@ -12,10 +12,9 @@ public class RandomDropParticle : MonoBehaviour {
 	void Update () {
 		transform.position = Vector3.Lerp (new Vector3 (transform.position.x, 0.5f, transform.position.z), new Vector3 (end_position.x, 0.5f, end_position.z), Time.deltaTime * 2.5f);
 
-		// Compares y against the target's y, not z; with y held at 0.5 the match depends on
-		// end_position.y rounding to 0 or 1.
+		// The hit shows once the projectile is over the target's column and row (x and z).
 		if (Mathf.RoundToInt (transform.position.x) == Mathf.RoundToInt (end_position.x)) {
-			if (Mathf.RoundToInt (transform.position.y) == Mathf.RoundToInt (end_position.y)) {
+			if (Mathf.RoundToInt (transform.position.z) == Mathf.RoundToInt (end_position.z)) {
 				transform.GetChild (0).gameObject.SetActive (false);
 				transform.GetChild (1).gameObject.SetActive (true);
 			}

@@ -304,6 +304,12 @@ namespace UnityEngine
 			return found;
 		}
 
+		/// <summary>The components the object has; none is added.</summary>
+		public T[] GetComponents<T>() where T : Component
+		{
+			return components.OfType<T>().ToArray();
+		}
+
 		public T AddComponent<T>() where T : Component
 		{
 			var component = (T)Activator.CreateInstance(typeof(T), true);

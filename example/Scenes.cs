@@ -1,0 +1,195 @@
+// The scenes, built in code as the engine would load them: each builder creates the objects, adds
+// the scripts and sets their public fields. Art and sound are blank placeholders.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+	static readonly string[] Colours = { "Red", "Blue", "Green", "Yellow" };
+
+	public static void Register()
+	{
+		SceneManager.Register("Main", MainScene);
+		SceneManager.Register("Offline", OfflineScene);
+	}
+
+	static GameObject Obj(string name, GameObject parent = null, bool active = true)
+	{
+		var obj = new GameObject(name);
+		if (parent != null) obj.transform.parent = parent.transform;
+		obj.SetActive(active);
+		return obj;
+	}
+
+	static GameObject Child(GameObject parent, int index, string name)
+	{
+		var child = parent.transform.GetChild(index).gameObject;
+		child.name = name;
+		return child;
+	}
+
+	static Canvas Canvas(string name, bool active = true)
+	{
+		return Obj(name, null, active).AddComponent<Canvas>();
+	}
+
+	static AudioSource[] Sounds(string name, int count)
+	{
+		var sounds = Obj(name);
+		return Enumerable.Range(0, count).Select(i => sounds.transform.GetChild(i).GetComponent<AudioSource>()).ToArray();
+	}
+
+	static Sprite Sprite(string name)
+	{
+		return new Sprite { name = name };
+	}
+
+	static Material Material(string name)
+	{
+		return new Material { name = name };
+	}
+
+	static Shader Shader(string name)
+	{
+		return new Shader { name = name };
+	}
+
+	/// <summary>The menu: the fighter choice and the buttons that open the offline match and the tutorial.</summary>
+	static void MainScene()
+	{
+		Obj("Main Camera").AddComponent<Camera>();
+		Obj("Menu").AddComponent<uiFunctions>();
+		var fighters = new GameObject[5];
+		var choice = Obj("Fighter choice");
+		for (int i = 1; i <= 4; i++)
+		{
+			fighters[i] = Obj(Colours[i - 1], choice);
+			Child(fighters[i], 1, "Marker").GetComponent<SpriteRenderer>().color = new Color32(255, 255, 255, 25);
+		}
+		for (int i = 1; i <= 4; i++) fighters[i].AddComponent<SelectedOfflineUser>().players = fighters;
+	}
+
+	/// <summary>The offline match: the board, four fighters, the HUD, the timer and the tutorial.</summary>
+	static void OfflineScene()
+	{
+		var camera = Obj("Main Camera");
+		camera.AddComponent<Camera>();
+		camera.AddComponent<TouchInput>();
+
+		var hud = Canvas("hud");
+		var settings = Canvas("settings canvas", false);
+		var game_settings = Canvas("game settings canvas", false);
+		var game_over = Canvas("game over canvas", false);
+		Child(game_over.gameObject, 3, "Winner panel");
+		Child(game_over.gameObject, 1, "Loser panel");
+		var buttons = Obj("Buttons").AddComponent<uiFunctions>();
+		buttons.hud = hud;
+		buttons.settings = settings;
+		buttons.game_settings = game_settings;
+
+		var ui = Obj("UI canvas");
+		Child(ui, 0, "Default panel");
+		var info = Child(ui, 1, "Tile info");
+		Child(info, 0, "Effect icon").AddComponent<Image>();
+		Child(info, 1, "Effect name").AddComponent<Text>();
+		Child(info, 2, "Effect text").AddComponent<Text>();
+		info.SetActive(false);
+		var prompt = Child(ui, 3, "Move prompt");
+		Child(prompt, 0, "Prompt").AddComponent<Text>().text = "CHOOSE YOUR NEXT TILE";
+		prompt.SetActive(false);
+
+		var tutorial = Obj("Tutorial canvas");
+		var steps = Child(tutorial, 2, "Steps");
+		for (int i = 0; i < 5; i++)
+		{
+			Child(Child(steps, 0, "Hints"), i, "Hint " + (i + 1)).AddComponent<Text>().text = "Tutorial step " + (i + 1);
+			Child(Child(steps, 1, "Arrows"), i, "Arrow " + (i + 1));
+		}
+		Child(tutorial, 3, "Tutorial done").SetActive(false);
+		tutorial.AddComponent<TutorialLogic>().step_info = tutorial;
+
+		Obj("Timer").AddComponent<TheTimer>();
+
+		var players = new GameObject[4];
+		var red = Material("red");
+		var materials = new[] { red, Material("blue"), Material("green"), Material("yellow") };
+		for (int i = 0; i < 4; i++)
+		{
+			var player = players[i] = Obj("Player " + Colours[i]);
+			player.transform.position = new Vector3(1 + 4 * i, 0, 1);
+			Child(player, 0, "Fight number").AddComponent<FightNumber>();
+			var model = Child(Child(player, 1, "Body"), 3, "Model");
+			Child(model, 0, "Mesh").AddComponent<SkinnedMeshRenderer>().material = materials[i];
+			Child(player.transform.GetChild(1).gameObject, 2, "Ice").SetActive(false);
+			Child(player.transform.GetChild(1).gameObject, 5, "Perks lost").SetActive(false);
+			Child(Child(player, 2, "Selection"), 1, "Ring").GetComponent<SpriteRenderer>();
+			player.transform.GetChild(2).gameObject.SetActive(false);
+
+			var stats = Obj("Stats " + Colours[i], hud.gameObject);
+			foreach (var (index, name) in new[] { (0, "Shield"), (1, "Rage"), (2, "Invisibility"), (3, "Berserk") })
+				Child(stats, index, name).AddComponent<Image>();
+			Child(stats, 5, "Health").AddComponent<Text>();
+			player.AddComponent<Health>().stats = (RectTransform)stats.transform;
+			var perks = player.AddComponent<PerkManager>();
+			perks.perk_indicators = stats;
+			perks.frozen = Material("frozen");
+			(perks.red, perks.blue, perks.green, perks.yellow) = (red, materials[1], materials[2], materials[3]);
+			perks.outlined = Shader("outlined");
+			perks.regular = Shader("regular");
+			var ai = player.AddComponent<EnemyAI>();
+			(ai.hud, ai.settings, ai.game_over) = (hud, settings, game_over);
+			var manager = player.AddComponent<PlayerManager>();
+			(manager.hud, manager.settings, manager.game_over) = (hud, settings, game_over);
+			manager.enabled = false;
+		}
+		Obj("Selected player").AddComponent<SelectedPlayer>().players = new[] { null, players[0], players[1], players[2], players[3] };
+
+		var tile = Engine.CreatePrefab("Tile");
+		tile.AddComponent<BoxCollider>();
+		tile.AddComponent<TileManager>().clicks = Sounds("Tile sounds", 2);
+
+		var field = Obj("Battle field");
+		var placement = field.AddComponent<PlayerPlacementManager>();
+		placement.players = players;
+		placement.fight_effect = Engine.CreatePrefab("Fight effect");
+		var powerups = field.AddComponent<PowerUpManager>();
+		powerups.players = players;
+		powerups.sound_fx = Sounds("Effect sounds", 14);
+		powerups.effect_container = Obj("Effects");
+		powerups.empty = Sprite("empty");
+		powerups.mine = Engine.CreatePrefab("Mine effect");
+		powerups.health = Engine.CreatePrefab("Health effect");
+		powerups.nuclear = Engine.CreatePrefab("Nuclear effect");
+		powerups.laser = Engine.CreatePrefab("Laser effect");
+		powerups.bomb = Engine.CreatePrefab("Bomb effect");
+		powerups.pin = Engine.CreatePrefab("Pin effect");
+		powerups.airstrike = Engine.CreatePrefab("Airstrike effect");
+		powerups.perk = Engine.CreatePrefab("Perk effect");
+		powerups.random_drop = Engine.CreatePrefab("Random drop");
+		powerups.random_drop.AddComponent<RandomDropParticle>();
+		Child(powerups.random_drop, 1, "Impact").SetActive(false);
+		Child(powerups.random_drop, 0, "Projectile");
+		field.AddComponent<Pin>();
+		field.AddComponent<Nuclear>();
+		field.AddComponent<Laser>();
+		field.AddComponent<Bomb>();
+		field.AddComponent<RandomDrop>();
+		field.AddComponent<Airstrike>();
+
+		var battle = field.AddComponent<BattleFieldManager>();
+		battle.tile = tile;
+		battle.tutorial = tutorial;
+		battle.ui_canvas = ui;
+		battle.players = players;
+		battle.environments = new GameObject[0];
+		battle.colors = new Color[] { new Color32(231, 118, 119, 255), new Color32(134, 164, 207, 255), new Color32(113, 175, 144, 255), new Color32(241, 177, 119, 255) };
+		(battle.health, battle.teleport, battle.mine, battle.invisibility, battle.debonus, battle.shield, battle.freeze, battle.rage) =
+			(Sprite("health"), Sprite("teleport"), Sprite("mine"), Sprite("invisibility"), Sprite("debonus"), Sprite("shield"), Sprite("freeze"), Sprite("rage"));
+		(battle.tripple, battle.nuclear, battle.bag, battle.laser, battle.airstrike, battle.bomb, battle.randomdrop, battle.empty) =
+			(Sprite("tripple"), Sprite("nuclear"), Sprite("bag"), Sprite("laser"), Sprite("airstrike"), Sprite("bomb"), Sprite("randomdrop"), powerups.empty);
+		(battle.health_value, battle.teleport_value, battle.mine_value, battle.invisibility_value, battle.debonus_value, battle.shield_value, battle.freeze_value, battle.rage_value) = (6, 3, 4, 2, 2, 2, 2, 2);
+		(battle.tripple_value, battle.nuclear_value, battle.bag_value, battle.laser_value, battle.airstrike_value, battle.bomb_value, battle.randomdrop_value, battle.empty_value) = (2, 1, 3, 2, 1, 2, 2, 10);
+	}
+}
