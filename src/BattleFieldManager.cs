@@ -59,6 +59,8 @@ public class BattleFieldManager : MonoBehaviour
 	void Start()
 	{
 		choose_next_move = false;
+		// A match left during the move phase would otherwise start with every fighter moving.
+		wait_position_change = false;
 		game_ended = false;
 		StartCoroutine(PauseGame());
 

@@ -18,6 +18,13 @@ public abstract class Fresh : IDisposable
 		for (int frame = (int)Math.Round(seconds / Engine.FrameTime); frame > 0; frame--) Engine.Step();
 	}
 
+	/// <summary>Runs frames for that much game time, then reads the screen.</summary>
+	protected static T Run<T>(float seconds, Func<T> read)
+	{
+		Run(seconds);
+		return read();
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

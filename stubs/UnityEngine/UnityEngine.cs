@@ -100,13 +100,16 @@ namespace UnityEngine
 			return script.enabled && script.gameObject != null && !script.gameObject.destroyed && script.gameObject.activeInHierarchy;
 		}
 
+		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+
 		internal static object Invoke(Component target, string method, object value = null)
 		{
-			MethodInfo info = null;
-			for (Type type = target.GetType(); type != null && info == null; type = type.BaseType)
-				info = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(m => m.Name == method && m.GetParameters().Length <= 1)
-					.OrderByDescending(m => m.GetParameters().Length == (value == null ? 0 : 1)).FirstOrDefault();
+			var key = (target.GetType(), method, value != null);
+			if (!methods.TryGetValue(key, out MethodInfo info))
+				for (Type type = target.GetType(); type != null && info == null; type = type.BaseType)
+					methods[key] = info = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.Where(m => m.Name == method && m.GetParameters().Length <= 1)
+						.OrderByDescending(m => m.GetParameters().Length == (value == null ? 0 : 1)).FirstOrDefault();
 			if (info == null) return null;
 			try
 			{
