@@ -14,6 +14,7 @@ public static class Program
 	{
 		Application.persistentDataPath = Environment.GetEnvironmentVariable("GAME_DATA")
 			?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "arena-game");
+		Directory.CreateDirectory(Application.persistentDataPath);
 		Scenes.Register();
 		SceneManager.LoadScene(args.Length > 0 ? args[0] : "Main");
 		string line;
@@ -57,7 +58,8 @@ public static class Program
 				Find(rest).SendMessage("OnMouseDown");
 				break;
 			case "press":
-				Find(string.Join(" ", words.Skip(2))).SendMessage(words[1]);
+				string[] call = words[1].Split('=', 2);
+				Find(string.Join(" ", words.Skip(2))).SendMessage(call[0], call.Length > 1 ? call[1] : null);
 				break;
 			case "type":
 				var field = Find(words[1]);
@@ -95,7 +97,7 @@ public static class Program
 		if (obj.transform.localPosition != Vector3.zero) line += " at " + obj.transform.position;
 		foreach (var component in obj.GetComponents<Component>())
 		{
-			if (component is Text t) line += " text \"" + t.text + "\" " + t.color;
+			if (component is Text t) line += " text \"" + t.text + "\" " + t.color + (t.font != null ? " " + t.font.name : "");
 			if (component is TextMesh m) line += " text \"" + m.text + "\" " + m.color;
 			if (component is InputField f) line += " input \"" + f.text + "\"";
 			if (component is SpriteRenderer s) line += " sprite " + (s.sprite != null ? s.sprite.name : "none") + " " + s.color;

@@ -56,19 +56,70 @@ public static class Scenes
 		return new Shader { name = name };
 	}
 
-	/// <summary>The menu: the fighter choice and the buttons that open the offline match and the tutorial.</summary>
+	static Text Label(string name, GameObject parent, string text = "")
+	{
+		var label = Obj(name, parent).AddComponent<Text>();
+		label.text = text;
+		return label;
+	}
+
+	/// <summary>The menu: the network objects and the user, the navigation between its screens, the dialog.</summary>
 	static void MainScene()
 	{
-		Obj("Main Camera").AddComponent<Camera>();
-		Obj("Menu").AddComponent<uiFunctions>();
-		var fighters = new GameObject[5];
+		var rig = Obj("Camera rig");
+		Child(rig, 0, "Main Camera").AddComponent<Camera>();
+		Child(rig, 9, "Waiting for the server").SetActive(false);
+
+		var network_object = Engine.CreatePrefab("NetworkObject");
+		network_object.AddComponent<AsynchronousClient>().music = new[] { Child(network_object, 0, "Menu music").GetComponent<AudioSource>(), Child(network_object, 1, "Match music").GetComponent<AudioSource>() };
+		var user = Engine.CreatePrefab("User");
+		var auth = user.AddComponent<UserAuth>();
+		user.AddComponent<User>().auth = auth;
+		auth.callbacks = user.AddComponent<UserAuthCallbacks>();
+		auth.fb_wrap = user.AddComponent<FacebookWrap>();
+		auth.networkFunctions = user.AddComponent<NetworkFunctions>();
+		var manager = Obj("Network manager").AddComponent<MyNetworkManager>();
+		(manager.NetworkingObject, manager.user) = (network_object, user);
+
+		var dialog = Child(Obj("Alert"), 0, "Dialog");
+		foreach (var (index, name) in new[] { (0, "Title"), (1, "Message"), (2, "Info icon"), (3, "Warning icon"), (4, "Error icon") }) Child(dialog, index, name);
+		dialog.transform.parent.gameObject.AddComponent<Alert>();
+		var menu = Obj("Menu").AddComponent<uiFunctions>();
+		menu.auth = auth;
+
+		var main_menu = Obj("Main menu");
+		var login = Obj("Login");
+		var facebook = Child(Obj("Facebook canvas", login), 1, "Log in buttons");
+		Child(facebook.transform.parent.gameObject, 2, "Logged in").SetActive(false);
+
+		var profile = Obj("Profile");
+		var name_input = Obj("Username", profile);
+		var form = profile.AddComponent<uiUserProfile>();
+		(form.inputField, form.usernameInput) = (name_input.AddComponent<InputField>(), name_input.AddComponent<Text>());
+		form.okButton = Obj("OK button", profile).AddComponent<Button>();
+
+		var statistics = Obj("Statistics");
+		statistics.AddComponent<UserStatistics>();
+		var ui_statistics = statistics.AddComponent<UIStatistics>();
+		var container = Obj("Container", statistics);
+		(ui_statistics.ContainerObject, ui_statistics.thin, ui_statistics.bold) = (container, new Font { name = "thin" }, new Font { name = "bold" });
+		(ui_statistics.all, ui_statistics.recent) = (Label("All time", statistics, "ALL TIME"), Label("Recent", statistics, "RECENT"));
+		(ui_statistics.totalGameCount, ui_statistics.recentGameCount) = (Label("Games played", container), Label("Recent games", container));
+		(ui_statistics.CoefficientText, ui_statistics.StatString, ui_statistics.TimesPlayedText) = (Label("Coefficient", container), Label("Places", container), Label("Times played", container));
+		ui_statistics.PositionTexts = new System.Collections.Generic.List<Text>();
+
 		var choice = Obj("Fighter choice");
+		var fighters = new GameObject[5];
 		for (int i = 1; i <= 4; i++)
 		{
 			fighters[i] = Obj(Colours[i - 1], choice);
 			Child(fighters[i], 1, "Marker").GetComponent<SpriteRenderer>().color = new Color32(255, 255, 255, 25);
 		}
 		for (int i = 1; i <= 4; i++) fighters[i].AddComponent<SelectedOfflineUser>().players = fighters;
+
+		var navigation = Obj("Navigation").AddComponent<GameNav>();
+		foreach (var (id, screen) in new[] { ("main", main_menu), ("login", login), ("profile", profile), ("statistics", statistics), ("offline", choice), ("shop", Obj("Shop")), ("coin_shop", Obj("Coin shop")) })
+			navigation.items.Add(new GameNav.NavItem { id = id, screen = screen });
 	}
 
 	/// <summary>The offline match: the board, four fighters, the HUD, the timer and the tutorial.</summary>

@@ -11,6 +11,59 @@ public abstract class Fresh : IDisposable
 		Engine.Reset();
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("game-test").FullName;
 		UnityEngine.Random.InitState(7);
+		MyNetworkManager.ClientEstablished = false;
+		Facebook.Unity.FB.LogOut();
+		Scenes.Register();
+	}
+
+	/// <summary>The stand-in servers, started once in this process on free ports; the game is pointed at them.</summary>
+	protected static Servers.Store Store
+	{
+		get
+		{
+			if (store == null)
+			{
+				store = new Servers.Store();
+				int api = FreePort();
+				new Servers.WebApiServer(store, api).Start();
+				api_base = "http://127.0.0.1:" + api + "/";
+			}
+			ProjectConfig.api_base = api_base;
+			return store;
+		}
+	}
+
+	static Servers.Store store;
+	static string api_base;
+
+	protected static int FreePort()
+	{
+		var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	/// <summary>Stops the game as the host does at the end of its input, and starts it again on the same device.</summary>
+	protected static void Restart(string scene = "Main")
+	{
+		Engine.Broadcast("OnApplicationQuit");
+		Engine.Reset();
+		MyNetworkManager.ClientEstablished = false;
+		SceneManager.LoadScene(scene);
+		Engine.Step();
+	}
+
+	/// <summary>What a button does: the method called on the scripts of the active object of that name.</summary>
+	protected static void Press(string method, string obj, object argument = null)
+	{
+		GameObject.Find(obj).SendMessage(method, argument);
+	}
+
+	protected static string Text(string obj)
+	{
+		return GameObject.Find(obj).GetComponent<UnityEngine.UI.Text>().text;
 	}
 
 	protected static void Run(float seconds)

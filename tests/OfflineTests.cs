@@ -13,7 +13,6 @@ public class OfflineTests : Fresh
 	void Offline(bool tutorialDone = true)
 	{
 		if (tutorialDone) PlayerPrefs.SetInt("Tutorial", 1);
-		Scenes.Register();
 		SceneManager.LoadScene("Offline");
 		Engine.Step();
 		field = GameObject.Find("Battle field");
@@ -69,8 +68,8 @@ public class OfflineTests : Fresh
 	[Fact]
 	public void ClickingAFighterMarksItAndTheMatchHandsOneFighterToThePlayer()
 	{
-		Scenes.Register();
 		SceneManager.LoadScene("Main");
+		Press("Open", "Navigation", "offline");
 		Engine.Step();
 		GameObject.Find("Blue").SendMessage("OnMouseDown");
 		Assert.Equal(2, SelectedOfflineUser.selected_user);

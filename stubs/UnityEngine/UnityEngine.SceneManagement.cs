@@ -37,7 +37,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void Load(string name)
 		{
-			foreach (var root in Engine.Roots.Where(o => !o.kept)) Engine.Forget(root);
+			foreach (var root in Engine.objects.Where(o => o.transform.parent == null && !o.kept).ToList()) Engine.Forget(root);
 			active = name;
 			Engine.building = true;
 			try
