@@ -13,6 +13,7 @@ public static class Scenes
 	{
 		SceneManager.Register("Main", MainScene);
 		SceneManager.Register("Offline", OfflineScene);
+		SceneManager.Register("Online", OnlineScene);
 	}
 
 	static GameObject Obj(string name, GameObject parent = null, bool active = true)
@@ -56,6 +57,61 @@ public static class Scenes
 		return new Shader { name = name };
 	}
 
+	/// <summary>The camera, under a parent of ten children as the client expects; child 9 shows while waiting for the server.</summary>
+	static GameObject CameraRig()
+	{
+		var rig = Obj("Camera rig");
+		var camera = Child(rig, 0, "Main Camera");
+		camera.AddComponent<Camera>();
+		Child(rig, 9, "Waiting for the server").SetActive(false);
+		return camera;
+	}
+
+	static void Dialog()
+	{
+		var dialog = Child(Obj("Alert"), 0, "Dialog");
+		foreach (var (index, name) in new[] { (0, "Title"), (1, "Message"), (2, "Info icon"), (3, "Warning icon"), (4, "Error icon") }) Child(dialog, index, name);
+		dialog.transform.parent.gameObject.AddComponent<Alert>();
+	}
+
+	/// <summary>The panel under the board: child 0 by default, child 1 the touched tile's effect.</summary>
+	static GameObject TileInfo()
+	{
+		var ui = Obj("UI canvas");
+		Child(ui, 0, "Default panel");
+		var info = Child(ui, 1, "Tile info");
+		Child(info, 0, "Effect icon").AddComponent<Image>();
+		Child(info, 1, "Effect name").AddComponent<Text>();
+		Child(info, 2, "Effect text").AddComponent<Text>();
+		info.SetActive(false);
+		return ui;
+	}
+
+	/// <summary>A fighter: 0 its floating number, 1 its body (2 ice, 3 model, 5 perks lost), 2 the marker of the player's own.</summary>
+	static GameObject Fighter(string name, Material material, Vector3 position)
+	{
+		var player = Obj(name);
+		player.transform.position = position;
+		Child(player, 0, "Fight number").AddComponent<FightNumber>();
+		var body = Child(player, 1, "Body");
+		Child(Child(body, 3, "Model"), 0, "Mesh").AddComponent<SkinnedMeshRenderer>().material = material;
+		Child(body, 2, "Ice").SetActive(false);
+		Child(body, 5, "Perks lost").SetActive(false);
+		Child(Child(player, 2, "Selection"), 1, "Ring").GetComponent<SpriteRenderer>();
+		player.transform.GetChild(2).gameObject.SetActive(false);
+		return player;
+	}
+
+	/// <summary>A fighter's HUD panel: 0 to 3 the shield, rage, invisibility and berserk icons, 5 the health.</summary>
+	static GameObject Stats(string name, Canvas hud)
+	{
+		var stats = Obj(name, hud.gameObject);
+		foreach (var (index, icon) in new[] { (0, "Shield"), (1, "Rage"), (2, "Invisibility"), (3, "Berserk") })
+			Child(stats, index, icon).AddComponent<Image>();
+		Child(stats, 5, "Health").AddComponent<Text>();
+		return stats;
+	}
+
 	static Text Label(string name, GameObject parent, string text = "")
 	{
 		var label = Obj(name, parent).AddComponent<Text>();
@@ -66,9 +122,8 @@ public static class Scenes
 	/// <summary>The menu: the network objects and the user, the navigation between its screens, the dialog.</summary>
 	static void MainScene()
 	{
-		var rig = Obj("Camera rig");
-		Child(rig, 0, "Main Camera").AddComponent<Camera>();
-		Child(rig, 9, "Waiting for the server").SetActive(false);
+		CameraRig();
+		Obj("Fade transition canvas").AddComponent<Animator>();
 
 		var network_object = Engine.CreatePrefab("NetworkObject");
 		network_object.AddComponent<AsynchronousClient>().music = new[] { Child(network_object, 0, "Menu music").GetComponent<AudioSource>(), Child(network_object, 1, "Match music").GetComponent<AudioSource>() };
@@ -81,9 +136,7 @@ public static class Scenes
 		var manager = Obj("Network manager").AddComponent<MyNetworkManager>();
 		(manager.NetworkingObject, manager.user) = (network_object, user);
 
-		var dialog = Child(Obj("Alert"), 0, "Dialog");
-		foreach (var (index, name) in new[] { (0, "Title"), (1, "Message"), (2, "Info icon"), (3, "Warning icon"), (4, "Error icon") }) Child(dialog, index, name);
-		dialog.transform.parent.gameObject.AddComponent<Alert>();
+		Dialog();
 		var menu = Obj("Menu").AddComponent<uiFunctions>();
 		menu.auth = auth;
 
@@ -117,17 +170,29 @@ public static class Scenes
 		}
 		for (int i = 1; i <= 4; i++) fighters[i].AddComponent<SelectedOfflineUser>().players = fighters;
 
+		var lobby = Obj("Lobby");
+		var mapping = lobby.AddComponent<NetworkPlayerMapping>();
+		mapping.player_objects = new GameObject[5];
+		for (int i = 1; i <= 4; i++)
+		{
+			var slot = mapping.player_objects[i] = Obj("Slot " + i, lobby);
+			Child(Child(slot, 0, "Model"), 0, "Mesh").AddComponent<SkinnedMeshRenderer>();
+			foreach (var (index, name) in new[] { (1, "Name"), (2, "Games"), (3, "Skill") }) Child(slot, index, name).AddComponent<TextMesh>();
+		}
+		mapping.player_materials = new[] { Material("empty"), Material("red"), Material("blue"), Material("green"), Material("yellow") };
+		mapping.name_colors = new[] { new Color32(255, 255, 255, 255), new Color32(231, 118, 119, 255), new Color32(134, 164, 207, 255), new Color32(113, 175, 144, 255), new Color32(241, 177, 119, 255) };
+		mapping.fade_transition = GameObject.Find("Fade transition canvas");
+		Obj("Leave", lobby).AddComponent<RemoveUserFromMachmaking>();
+
 		var navigation = Obj("Navigation").AddComponent<GameNav>();
-		foreach (var (id, screen) in new[] { ("main", main_menu), ("login", login), ("profile", profile), ("statistics", statistics), ("offline", choice), ("shop", Obj("Shop")), ("coin_shop", Obj("Coin shop")) })
+		foreach (var (id, screen) in new[] { ("main", main_menu), ("login", login), ("profile", profile), ("statistics", statistics), ("offline", choice), ("lobby", lobby), ("shop", Obj("Shop")), ("coin_shop", Obj("Coin shop")) })
 			navigation.items.Add(new GameNav.NavItem { id = id, screen = screen });
 	}
 
 	/// <summary>The offline match: the board, four fighters, the HUD, the timer and the tutorial.</summary>
 	static void OfflineScene()
 	{
-		var camera = Obj("Main Camera");
-		camera.AddComponent<Camera>();
-		camera.AddComponent<TouchInput>();
+		CameraRig().AddComponent<TouchInput>();
 
 		var hud = Canvas("hud");
 		var settings = Canvas("settings canvas", false);
@@ -140,13 +205,7 @@ public static class Scenes
 		buttons.settings = settings;
 		buttons.game_settings = game_settings;
 
-		var ui = Obj("UI canvas");
-		Child(ui, 0, "Default panel");
-		var info = Child(ui, 1, "Tile info");
-		Child(info, 0, "Effect icon").AddComponent<Image>();
-		Child(info, 1, "Effect name").AddComponent<Text>();
-		Child(info, 2, "Effect text").AddComponent<Text>();
-		info.SetActive(false);
+		var ui = TileInfo();
 		var prompt = Child(ui, 3, "Move prompt");
 		Child(prompt, 0, "Prompt").AddComponent<Text>().text = "CHOOSE YOUR NEXT TILE";
 		prompt.SetActive(false);
@@ -168,20 +227,8 @@ public static class Scenes
 		var materials = new[] { red, Material("blue"), Material("green"), Material("yellow") };
 		for (int i = 0; i < 4; i++)
 		{
-			var player = players[i] = Obj("Player " + Colours[i]);
-			player.transform.position = new Vector3(1 + 4 * i, 0, 1);
-			Child(player, 0, "Fight number").AddComponent<FightNumber>();
-			var model = Child(Child(player, 1, "Body"), 3, "Model");
-			Child(model, 0, "Mesh").AddComponent<SkinnedMeshRenderer>().material = materials[i];
-			Child(player.transform.GetChild(1).gameObject, 2, "Ice").SetActive(false);
-			Child(player.transform.GetChild(1).gameObject, 5, "Perks lost").SetActive(false);
-			Child(Child(player, 2, "Selection"), 1, "Ring").GetComponent<SpriteRenderer>();
-			player.transform.GetChild(2).gameObject.SetActive(false);
-
-			var stats = Obj("Stats " + Colours[i], hud.gameObject);
-			foreach (var (index, name) in new[] { (0, "Shield"), (1, "Rage"), (2, "Invisibility"), (3, "Berserk") })
-				Child(stats, index, name).AddComponent<Image>();
-			Child(stats, 5, "Health").AddComponent<Text>();
+			var player = players[i] = Fighter("Player " + Colours[i], materials[i], new Vector3(1 + 4 * i, 0, 1));
+			var stats = Stats("Stats " + Colours[i], hud);
 			player.AddComponent<Health>().stats = (RectTransform)stats.transform;
 			var perks = player.AddComponent<PerkManager>();
 			perks.perk_indicators = stats;
@@ -242,5 +289,60 @@ public static class Scenes
 			(Sprite("tripple"), Sprite("nuclear"), Sprite("bag"), Sprite("laser"), Sprite("airstrike"), Sprite("bomb"), Sprite("randomdrop"), powerups.empty);
 		(battle.health_value, battle.teleport_value, battle.mine_value, battle.invisibility_value, battle.debonus_value, battle.shield_value, battle.freeze_value, battle.rage_value) = (6, 3, 4, 2, 2, 2, 2, 2);
 		(battle.tripple_value, battle.nuclear_value, battle.bag_value, battle.laser_value, battle.airstrike_value, battle.bomb_value, battle.randomdrop_value, battle.empty_value) = (2, 1, 3, 2, 1, 2, 2, 10);
+	}
+
+	/// <summary>The online match: the board the server's data fills, four fighters, the HUD, the results.</summary>
+	static void OnlineScene()
+	{
+		CameraRig().AddComponent<TouchInput>();
+		Dialog();
+		Obj("Navigation").AddComponent<GameNav>();
+		var hud = Canvas("hud");
+		var settings = Canvas("settings canvas", false);
+		var game_over = Canvas("game over canvas", false);
+		game_over.gameObject.AddComponent<Animator>();
+		Child(game_over.gameObject, 1, "You died");
+		var results = Child(game_over.gameObject, 2, "Results");
+		for (int i = 0; i < 4; i++)
+		{
+			var row = Child(results, i, "Row " + (i + 1));
+			Child(row, 0, "Winner").SetActive(false);
+			foreach (var (index, name) in new[] { (1, "Name"), (2, "Skill"), (3, "Place") }) Child(row, index, name).AddComponent<Text>();
+		}
+		Child(game_over.gameObject, 4, "Intro");
+		game_over.transform.GetChild(1).gameObject.SetActive(false);
+		results.SetActive(false);
+		var buttons = Obj("Buttons").AddComponent<uiFunctions>();
+		(buttons.hud, buttons.settings) = (hud, settings);
+		Obj("Timer").AddComponent<TheTimer>();
+
+		var board = Obj("Board");
+		var logic = board.AddComponent<NetworkLogic>();
+		var perks = board.AddComponent<NetworkPerkManager>();
+		logic.players = new GameObject[5];
+		perks.materials = new[] { Material("empty"), Material("red"), Material("blue"), Material("green"), Material("yellow") };
+		for (int i = 1; i <= 4; i++)
+		{
+			logic.players[i] = Fighter("Player " + i, perks.materials[i], new Vector3(i * 3, 0, 0));
+			perks.player_stats[i] = Stats("Stats " + i, hud);
+		}
+		(perks.frozen, perks.outlined, perks.regular) = (Material("frozen"), Shader("outlined"), Shader("regular"));
+		(logic.health, logic.teleport, logic.mine, logic.invisibility, logic.debonus, logic.shield, logic.freeze, logic.freeze_one, logic.rage) =
+			(Sprite("Health"), Sprite("Teleport"), Sprite("Mine"), Sprite("Perk_Invisibility"), Sprite("Perk_Debonus"), Sprite("Perk_Shield"), Sprite("Perk_Freeze"), Sprite("Perk_Freeze_One"), Sprite("Perk_Rage"));
+		(logic.tripple, logic.nuclear, logic.bag, logic.laser, logic.airstrike, logic.bomb, logic.randomdrop, logic.empty) =
+			(Sprite("Perk_TrippleJump"), Sprite("Atttack_Nuclear"), Sprite("Attack_bag"), Sprite("Attack_Laser"), Sprite("Attack_Airstrike"), Sprite("Attack_Bomb"), Sprite("Attack_Randomdrop"), Sprite("Empty"));
+		logic.tile = Engine.CreatePrefab("Tile");
+		logic.tile.AddComponent<BoxCollider>();
+		logic.tile.AddComponent<NetworkTileManager>().clicks = Sounds("Tile sounds", 2);
+		(logic.efx_mine, logic.efx_health, logic.efx_nuclear, logic.efx_laser, logic.efx_bomb, logic.efx_pin) =
+			(Engine.CreatePrefab("Mine effect"), Engine.CreatePrefab("Health effect"), Engine.CreatePrefab("Nuclear effect"), Engine.CreatePrefab("Laser effect"), Engine.CreatePrefab("Bomb effect"), Engine.CreatePrefab("Pin effect"));
+		(logic.efx_airstrike, logic.efx_airstrike_rocket, logic.efx_random_drop, logic.efx_perk) =
+			(Engine.CreatePrefab("Airstrike effect"), Engine.CreatePrefab("Rocket"), Engine.CreatePrefab("Random drop"), Engine.CreatePrefab("Perk effect"));
+		logic.efx_random_drop.AddComponent<RandomDropParticle>();
+		Child(logic.efx_random_drop, 1, "Impact").SetActive(false);
+		(logic.env_valley, logic.env_village) = (Obj("Valley"), Obj("Village", null, false));
+		(logic.game_over_canvas, logic.ui_canvas, logic.settings_canvas, logic.effect_container) = (game_over.gameObject, TileInfo(), settings.gameObject, Obj("Effects"));
+		logic.sound_fx = Sounds("Effect sounds", 14);
+		logic.text_colors = new Color[] { new Color32(231, 118, 119, 255), new Color32(134, 164, 207, 255), new Color32(113, 175, 144, 255), new Color32(241, 177, 119, 255) };
 	}
 }

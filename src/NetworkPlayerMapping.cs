@@ -28,6 +28,11 @@ public class NetworkPlayerMapping : MonoBehaviour {
 		// Needs the network object spawned earlier under this exact name; if it is absent, the
 		// lookup returns null and the call throws.
 		network_obj = GameObject.Find("NetworkObject(Clone)");
+		// SendData drops requests on a closed socket, so the lobby connects and signs in first.
+		if (!network_obj.GetComponent<AsynchronousClient>().SocketState()) {
+			network_obj.GetComponent<AsynchronousClient>().ConnectToGameServer();
+			network_obj.GetComponent<AsynchronousClient>().InitUser();
+		}
 		network_obj.GetComponent<AsynchronousClient>().SendData("{\"type\": \"request\", \"name\": \"addUserToMatchmaking\", \"gameModes\": [\"classic\"]}");
 		
 		for (int x= 1; x <= 4; x++) {

@@ -13,7 +13,33 @@ public abstract class Fresh : IDisposable
 		UnityEngine.Random.InitState(7);
 		MyNetworkManager.ClientEstablished = false;
 		Facebook.Unity.FB.LogOut();
+		AsynchronousClient.update_data = AsynchronousClient.update_events = AsynchronousClient.user_added = AsynchronousClient.user_removed = false;
 		Scenes.Register();
+	}
+
+	static Servers.GameServer gameServer;
+
+	/// <summary>A new game server stand-in for this test, quick to fill rooms and to give up waiting for moves.</summary>
+	protected static Servers.GameServer GameServer(int onlineLimit = 100)
+	{
+		var accounts = Store;
+		int port = FreePort();
+		gameServer = new Servers.GameServer(accounts, port) { OnlineLimit = onlineLimit, BotDelay = 0.05, MoveTimeout = 3, SpectatedRound = 0.05 };
+		gameServer.Start();
+		(ProjectConfig.ip, ProjectConfig.port) = ("127.0.0.1", port);
+		return gameServer;
+	}
+
+	/// <summary>Steps frames, letting network answers in, until the condition holds (or 30 s pass).</summary>
+	protected static bool Until(Func<bool> condition)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int frame = 0; !condition() && clock.Elapsed.TotalSeconds < 60; frame++)
+		{
+			Engine.Step();
+			if (frame % 4 == 0) Thread.Sleep(1);
+		}
+		return condition();
 	}
 
 	/// <summary>The stand-in servers, started once in this process on free ports; the game is pointed at them.</summary>
@@ -80,6 +106,8 @@ public abstract class Fresh : IDisposable
 
 	public void Dispose()
 	{
+		gameServer?.Stop();
+		gameServer = null;
 		Engine.Reset();
 		Directory.Delete(Application.persistentDataPath, true);
 	}

@@ -16,6 +16,8 @@ public class Account
 	public string ads_is_disabled = "N";
 	public int created_at;
 	public int updated_at;
+	/// <summary>The boosters the player has on (freeze_hint, extra_range, last_stand).</summary>
+	public readonly HashSet<string> boosters = new HashSet<string>();
 	/// <summary>Places of the games played, oldest first; 0 is a game abandoned.</summary>
 	public readonly List<int> places = new List<int>();
 }

@@ -139,7 +139,7 @@ public class WebApiServer
 			},
 		};
 		if (boosters)
-			answer["user_boosters"] = new[] { "freeze_hint", "extra_range", "last_stand" }.Select(n => new Dictionary<string, object> { ["name"] = n, ["count"] = 0 }).ToArray();
+			answer["user_boosters"] = new[] { "freeze_hint", "extra_range", "last_stand" }.Select(n => new Dictionary<string, object> { ["name"] = n, ["count"] = account.boosters.Contains(n) ? 1 : 0 }).ToArray();
 		if (statistics)
 		{
 			var places = account.places.ToList();
