@@ -36,9 +36,9 @@ public static class Scenes
 		return Obj(name, null, active).AddComponent<Canvas>();
 	}
 
-	static AudioSource[] Sounds(string name, int count)
+	static AudioSource[] Sounds(string name, int count, GameObject parent = null)
 	{
-		var sounds = Obj(name);
+		var sounds = Obj(name, parent);
 		return Enumerable.Range(0, count).Select(i => sounds.transform.GetChild(i).GetComponent<AudioSource>()).ToArray();
 	}
 
@@ -112,6 +112,32 @@ public static class Scenes
 		return stats;
 	}
 
+	/// <summary>The settings buttons: each colours itself (its child 0 label, child 1 icon) after the setting it switches.</summary>
+	static void SettingsButtons(GameObject parent)
+	{
+		foreach (var name in new[] { "Music", "Sound fx", "Everyplay" })
+		{
+			var button = Obj(name, parent);
+			Child(button, 0, "Label").AddComponent<Text>().text = name.ToUpper();
+			Child(button, 1, "Icon").AddComponent<Image>();
+			button.AddComponent<uiFunctions>().my_object = button;
+		}
+	}
+
+	/// <summary>The object whose scripts the menu's buttons call, with the button sounds.</summary>
+	static uiFunctions Buttons(string name)
+	{
+		var buttons = Obj(name);
+		buttons.AddComponent<uiSounds>().sounds = Sounds("Button sounds", 2, buttons);
+		return buttons.AddComponent<uiFunctions>();
+	}
+
+	static void Navigation(params (string id, GameObject screen)[] items)
+	{
+		var navigation = Obj("Navigation").AddComponent<GameNav>();
+		foreach (var (id, screen) in items) navigation.items.Add(new GameNav.NavItem { id = id, screen = screen });
+	}
+
 	static Text Label(string name, GameObject parent, string text = "")
 	{
 		var label = Obj(name, parent).AddComponent<Text>();
@@ -137,8 +163,11 @@ public static class Scenes
 		(manager.NetworkingObject, manager.user) = (network_object, user);
 
 		Dialog();
-		var menu = Obj("Menu").AddComponent<uiFunctions>();
+		var menu = Buttons("Menu");
 		menu.auth = auth;
+		var settings = Obj("Settings");
+		SettingsButtons(settings);
+		menu.restore_button = Obj("Restore", settings);
 
 		var main_menu = Obj("Main menu");
 		var login = Obj("Login");
@@ -184,9 +213,7 @@ public static class Scenes
 		mapping.fade_transition = GameObject.Find("Fade transition canvas");
 		Obj("Leave", lobby).AddComponent<RemoveUserFromMachmaking>();
 
-		var navigation = Obj("Navigation").AddComponent<GameNav>();
-		foreach (var (id, screen) in new[] { ("main", main_menu), ("login", login), ("profile", profile), ("statistics", statistics), ("offline", choice), ("lobby", lobby), ("shop", Obj("Shop")), ("coin_shop", Obj("Coin shop")) })
-			navigation.items.Add(new GameNav.NavItem { id = id, screen = screen });
+		Navigation(("main", main_menu), ("login", login), ("profile", profile), ("statistics", statistics), ("offline", choice), ("lobby", lobby), ("settings", settings), ("shop", Obj("Shop")), ("coin_shop", Obj("Coin shop")));
 	}
 
 	/// <summary>The offline match: the board, four fighters, the HUD, the timer and the tutorial.</summary>
@@ -200,10 +227,12 @@ public static class Scenes
 		var game_over = Canvas("game over canvas", false);
 		Child(game_over.gameObject, 3, "Winner panel");
 		Child(game_over.gameObject, 1, "Loser panel");
-		var buttons = Obj("Buttons").AddComponent<uiFunctions>();
-		buttons.hud = hud;
-		buttons.settings = settings;
-		buttons.game_settings = game_settings;
+		SettingsButtons(settings.gameObject);
+		var buttons = Buttons("Buttons");
+		(buttons.hud, buttons.settings, buttons.game_settings) = (hud, settings, game_settings);
+		(buttons.rect1, buttons.rect2) = ((RectTransform)Obj("Game menu", game_settings.gameObject).transform, (RectTransform)Obj("Shop panel", game_settings.gameObject, false).transform);
+		Dialog();
+		Navigation(("game", null), ("shop", Obj("Shop", null, false)), ("coin_shop", Obj("Coin shop", null, false)));
 
 		var ui = TileInfo();
 		var prompt = Child(ui, 3, "Move prompt");
@@ -296,7 +325,7 @@ public static class Scenes
 	{
 		CameraRig().AddComponent<TouchInput>();
 		Dialog();
-		Obj("Navigation").AddComponent<GameNav>();
+		Navigation(("game", null), ("shop", Obj("Shop", null, false)), ("coin_shop", Obj("Coin shop", null, false)));
 		var hud = Canvas("hud");
 		var settings = Canvas("settings canvas", false);
 		var game_over = Canvas("game over canvas", false);
@@ -312,7 +341,8 @@ public static class Scenes
 		Child(game_over.gameObject, 4, "Intro");
 		game_over.transform.GetChild(1).gameObject.SetActive(false);
 		results.SetActive(false);
-		var buttons = Obj("Buttons").AddComponent<uiFunctions>();
+		SettingsButtons(settings.gameObject);
+		var buttons = Buttons("Buttons");
 		(buttons.hud, buttons.settings) = (hud, settings);
 		Obj("Timer").AddComponent<TheTimer>();
 

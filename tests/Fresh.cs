@@ -14,6 +14,8 @@ public abstract class Fresh : IDisposable
 		MyNetworkManager.ClientEstablished = false;
 		Facebook.Unity.FB.LogOut();
 		AsynchronousClient.update_data = AsynchronousClient.update_events = AsynchronousClient.user_added = AsynchronousClient.user_removed = false;
+		(UnityEngine.Advertisements.Advertisement.Ready, UnityEngine.Advertisements.Advertisement.Result) = (false, null);
+		(Everyplay.Supported, MobileNativeRateUs.Answer, DayCounter.times_played) = (false, MNDialogResult.DECLINED, 0);
 		Scenes.Register();
 	}
 

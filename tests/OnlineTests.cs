@@ -72,12 +72,14 @@ public class OnlineTests : Fresh
 	{
 		Lobby();
 		Assert.True(Until(Choosing));
-		int column = NetworkLogic.myColumn + 1, row = NetworkLogic.myRow + 1;
-		foreach (var (x, z) in new[] { (column, row), (column + 3, row) })
+		var (column, row) = Enumerable.Range(0, 75).Select(i => (i % 15, i / 15)).First(t => Math.Max(Math.Abs(t.Item1 - NetworkLogic.myColumn), Math.Abs(t.Item2 - NetworkLogic.myRow)) == 1);
+		NetworkLogic.tiles[column, row].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = new UnityEngine.Sprite { name = "Health" };
+		foreach (var (x, z) in new[] { (column, row), (column < 7 ? column + 5 : column - 5, row) })
 		{
 			Input.mousePosition = new Vector3(x, z, 0);
 			Input.held = true;
 			Engine.Step();
+			if (x == column) Assert.Equal("LIFE FORCE", Text("Effect name"));
 			Input.held = false;
 			Engine.Step();
 		}

@@ -14,7 +14,7 @@ public class GameServer
 	public int OnlineLimit = 100;
 	public double BotDelay = 0.5;
 	public double MoveTimeout = 20;
-	public double SpectatedRound = 2;
+	public double SpectatedRound = 1;
 	public const int Rows = 5, Columns = 15;
 
 	readonly Store store;
@@ -68,11 +68,11 @@ public class GameServer
 
 	static readonly (string name, string target, int weight)[] Pool =
 	{
-		("selfHeal", "self", 6), ("selfMine", "self", 4), ("selfTeleport", "self", 3), ("selfShield", "self", 2),
+		("selfHeal", "self", 4), ("selfMine", "self", 4), ("selfTeleport", "self", 3), ("selfShield", "self", 2),
 		("selfInvisibility", "self", 2), ("selfSpeed", "self", 2), ("selfDoubleDamage", "self", 2),
 		("freezeEnemies", "allEnemiesPlots", 1), ("freezeEnemies", "randomPlots", 1), ("removeBuffs", "enemies", 2),
 		("regularAttack", "enemiesPlots", 3), ("crossAttack", "enemiesPlots", 2), ("explosionAttack", "enemiesPlots", 2),
-		("nuclearAttack", "enemiesPlots", 1), ("airAttack", "enemiesPlots", 1), ("dropRandomObject", "enemiesPlots", 2), (null, null, 10),
+		("nuclearAttack", "enemiesPlots", 1), ("airAttack", "enemiesPlots", 1), ("dropRandomObject", "enemiesPlots", 2), (null, null, 6),
 	};
 
 	public GameServer(Store store, int port)
