@@ -28,12 +28,15 @@ public class NetworkPlayerMapping : MonoBehaviour {
 		// Needs the network object spawned earlier under this exact name; if it is absent, the
 		// lookup returns null and the call throws.
 		network_obj = GameObject.Find("NetworkObject(Clone)");
-		// SendData drops requests on a closed socket, so the lobby connects and signs in first.
+		// SendData drops requests on a closed socket, so the lobby connects and signs in first, and
+		// joins matchmaking once the server has taken the sign-in.
 		if (!network_obj.GetComponent<AsynchronousClient>().SocketState()) {
 			network_obj.GetComponent<AsynchronousClient>().ConnectToGameServer();
+			network_obj.GetComponent<AsynchronousClient>().OnRootObjectReceive += JoinMatchmaking;
 			network_obj.GetComponent<AsynchronousClient>().InitUser();
 		}
-		network_obj.GetComponent<AsynchronousClient>().SendData("{\"type\": \"request\", \"name\": \"addUserToMatchmaking\", \"gameModes\": [\"classic\"]}");
+		else
+			JoinMatchmaking(null);
 		
 		for (int x= 1; x <= 4; x++) {
 			// Animators are frozen at the start so that empty slots stay still until a user fills
@@ -41,6 +44,17 @@ public class NetworkPlayerMapping : MonoBehaviour {
 			player_objects[x].transform.GetChild(0).GetComponent<Animator>().speed = 0;
 		}
 		
+	}
+
+	void JoinMatchmaking (AsynchronousClient.RootObject signed_in) {
+		if (signed_in != null) {
+			if (signed_in.requestName != "initUser")
+				return;
+			network_obj.GetComponent<AsynchronousClient>().OnRootObjectReceive -= JoinMatchmaking;
+			if (!signed_in.success)
+				return;
+		}
+		network_obj.GetComponent<AsynchronousClient>().SendData("{\"type\": \"request\", \"name\": \"addUserToMatchmaking\", \"gameModes\": [\"classic\"]}");
 	}
 	
 	void Update () {

@@ -152,7 +152,6 @@ public class OnlineTests : Fresh
 	{
 		Lobby();
 		Assert.True(Until(Choosing));
-		string shown = Sprite(NetworkLogic.tiles[7, 4]);
 		foreach (bool reconnect in new[] { false, true })
 		{
 			Engine.Broadcast("OnApplicationPause", true);
@@ -165,8 +164,9 @@ public class OnlineTests : Fresh
 			Engine.Broadcast("OnApplicationPause", false);
 			Assert.True(Until(() => NetworkLogic.tiles[7, 4].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite != null));
 			Assert.Equal(reconnect, AsynchronousClient.was_reconnected_to_game_server);
+			var field = JsonDocument.Parse(AsynchronousClient.game_data).RootElement.GetProperty("gameData").GetProperty("field");
+			Assert.Equal(Effect(field.GetProperty("plots")[4][7]), Sprite(NetworkLogic.tiles[7, 4]));
 		}
-		Assert.Equal(shown, Sprite(NetworkLogic.tiles[7, 4]));
 	}
 
 	[Fact]

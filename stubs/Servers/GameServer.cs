@@ -68,11 +68,11 @@ public class GameServer
 
 	static readonly (string name, string target, int weight)[] Pool =
 	{
-		("selfHeal", "self", 4), ("selfMine", "self", 4), ("selfTeleport", "self", 3), ("selfShield", "self", 2),
-		("selfInvisibility", "self", 2), ("selfSpeed", "self", 2), ("selfDoubleDamage", "self", 2),
-		("freezeEnemies", "allEnemiesPlots", 1), ("freezeEnemies", "randomPlots", 1), ("removeBuffs", "enemies", 2),
-		("regularAttack", "enemiesPlots", 3), ("crossAttack", "enemiesPlots", 2), ("explosionAttack", "enemiesPlots", 2),
-		("nuclearAttack", "enemiesPlots", 1), ("airAttack", "enemiesPlots", 1), ("dropRandomObject", "enemiesPlots", 2), (null, null, 6),
+		("selfHeal", "self", 3), ("selfMine", "self", 3), ("selfTeleport", "self", 2), ("selfShield", "self", 2),
+		("selfInvisibility", "self", 1), ("selfSpeed", "self", 1), ("selfDoubleDamage", "self", 2),
+		("freezeEnemies", "allEnemiesPlots", 1), ("freezeEnemies", "randomPlots", 1), ("removeBuffs", "enemies", 1),
+		("regularAttack", "enemiesPlots", 4), ("crossAttack", "enemiesPlots", 3), ("explosionAttack", "enemiesPlots", 3),
+		("nuclearAttack", "enemiesPlots", 2), ("airAttack", "enemiesPlots", 2), ("dropRandomObject", "enemiesPlots", 3), (null, null, 4),
 	};
 
 	public GameServer(Store store, int port)
@@ -364,7 +364,9 @@ public class GameServer
 		{
 			if (fighter.account == null)
 			{
-				var (column, row) = FreePlot(game, (c, r) => Distance(fighter.column, fighter.row, c, r) <= fighter.Range && game.plots[r, c]?.name != "selfMine");
+				bool Reachable(int c, int r) => Distance(fighter.column, fighter.row, c, r) <= fighter.Range && game.plots[r, c]?.name != "selfMine";
+				var (column, row) = FreePlot(game, (c, r) => Reachable(c, r) && game.plots[r, c] != null);
+				if (column < 0) (column, row) = FreePlot(game, Reachable);
 				Move(fighter, column < 0 ? fighter.column : column, row < 0 ? fighter.row : row);
 			}
 			else Move(fighter, fighter.column, fighter.row);
