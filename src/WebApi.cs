@@ -29,8 +29,6 @@ public class WebApi
 
     public class ResponseUserBooster
     {
-        public string name;
-        public int count;
     }
 
     public class ResponseStatistics

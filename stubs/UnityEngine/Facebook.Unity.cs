@@ -21,10 +21,7 @@ namespace Facebook.Unity
 		string RawResult { get; }
 	}
 
-	public interface ILoginResult : IResult
-	{
-		AccessToken AccessToken { get; }
-	}
+	public interface ILoginResult : IResult { }
 
 	public class AccessToken
 	{
@@ -42,8 +39,6 @@ namespace Facebook.Unity
 		public bool Cancelled { get; set; }
 
 		public string RawResult { get; set; }
-
-		public AccessToken AccessToken { get; set; }
 	}
 
 	public static class FB
@@ -70,7 +65,7 @@ namespace Facebook.Unity
 			if (!result.Cancelled && result.Error == null)
 			{
 				var token = new AccessToken { UserId = new System.Random().Next(100000000, 999999999).ToString(), TokenString = Guid.NewGuid().ToString("N") };
-				AccessToken.CurrentAccessToken = result.AccessToken = token;
+				AccessToken.CurrentAccessToken = token;
 				result.RawResult = "{\"user_id\": \"" + token.UserId + "\", \"access_token\": \"" + token.TokenString + "\", \"permissions\": \"" + string.Join(",", permissions) + "\"}";
 			}
 			if (callback != null) callback(result);

@@ -346,11 +346,6 @@ namespace UnityEngine
 		{
 			return gameObject.GetComponent<T>();
 		}
-
-		public void SendMessage(string methodName, object value = null)
-		{
-			gameObject.SendMessage(methodName, value);
-		}
 	}
 
 	public class Behaviour : Component
@@ -503,7 +498,7 @@ namespace UnityEngine
 		/// <summary>Set by the host (each test gets its own folder).</summary>
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-data");
 
-		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
 		public static void OpenURL(string url)
 		{
@@ -596,9 +591,6 @@ namespace UnityEngine
 
 		/// <summary>Upper bound excluded.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : source.Next(min, max); }
-
-		/// <summary>Upper bound included.</summary>
-		public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
 	}
 
 	public struct Color
@@ -792,8 +784,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; set; }
 
 		public static bool GetMouseButton(int button) { return held; }
-
-		public static bool GetMouseButtonDown(int button) { return held && !wasHeld; }
 
 		public static bool GetMouseButtonUp(int button) { return !held && wasHeld; }
 	}
