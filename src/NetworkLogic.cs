@@ -64,6 +64,8 @@ public class NetworkLogic : MonoBehaviour {
 		//networkObj
 		network_obj = GameObject.Find("NetworkObject(Clone)");
 		game_over_was_shown = false;
+		// TheTimer shows the winner at players_left 1, which an earlier offline match leaves behind.
+		BattleFieldManager.players_left = 4;
 
 		// -------------- inicializace pole pro generovani hraciho pole
 		tiles = new GameObject[15,5];

@@ -7,9 +7,7 @@ public class SelectedPlayer : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		// Overwrites any earlier choice with a random fighter, 1 to 4, who gets player control
-		// while the other three run on AI.
-		SelectedOfflineUser.selected_user = Random.Range (1, 5);
+		// The fighter chosen in the menu, 1 to 4, gets player control while the other three run on AI.
 		for (int i = 1; i < 5; i++) {
 			if (i == SelectedOfflineUser.selected_user) {
 				players [i].GetComponent<EnemyAI> ().enabled = false;

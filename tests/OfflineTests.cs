@@ -66,20 +66,18 @@ public class OfflineTests : Fresh
 	}
 
 	[Fact]
-	public void ClickingAFighterMarksItAndTheMatchHandsOneFighterToThePlayer()
+	public void TheFighterClickedInTheMenuIsTheOneThePlayerControls()
 	{
 		SceneManager.LoadScene("Main");
 		Press("Open", "Navigation", "offline");
 		Engine.Step();
-		GameObject.Find("Blue").SendMessage("OnMouseDown");
-		Assert.Equal(2, SelectedOfflineUser.selected_user);
-		Assert.Equal(new byte[] { 25, 255, 25, 25 }, new[] { "Red", "Blue", "Green", "Yellow" }.Select(n => ((Color32)GameObject.Find(n).transform.GetChild(1).GetComponent<SpriteRenderer>().color).a));
+		GameObject.Find("Yellow").SendMessage("OnMouseDown");
+		Assert.Equal(4, SelectedOfflineUser.selected_user);
+		Assert.Equal(new byte[] { 25, 25, 25, 255 }, new[] { "Red", "Blue", "Green", "Yellow" }.Select(n => ((Color32)GameObject.Find(n).transform.GetChild(1).GetComponent<SpriteRenderer>().color).a));
 
 		GameObject.Find("Menu").SendMessage("OpenOffline");
 		Offline();
-		int human = SelectedOfflineUser.selected_user - 1;
-		Assert.All(Enumerable.Range(0, 4), i => Assert.Equal((i == human, i != human), (players[i].GetComponent<PlayerManager>().enabled, players[i].GetComponent<EnemyAI>().enabled)));
-		Assert.True(players[human].transform.GetChild(2).gameObject.activeSelf);
+		Assert.All(Enumerable.Range(0, 4), i => Assert.Equal((i == 3, i != 3, i == 3), (players[i].GetComponent<PlayerManager>().enabled, players[i].GetComponent<EnemyAI>().enabled, players[i].transform.GetChild(2).gameObject.activeSelf)));
 	}
 
 	[Fact]

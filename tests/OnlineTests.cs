@@ -70,8 +70,11 @@ public class OnlineTests : Fresh
 	[Fact]
 	public void ATouchedTileInRangeIsTheMoveTheServerPlays()
 	{
+		BattleFieldManager.players_left = 1; // as an offline match leaves it
 		Lobby();
 		Assert.True(Until(Choosing));
+		Engine.Step();
+		Assert.InRange(float.Parse(GameObject.Find("Timer").GetComponent<TextMesh>().text), 0f, 4.99f);
 		var (column, row) = Enumerable.Range(0, 75).Select(i => (i % 15, i / 15)).First(t => Math.Max(Math.Abs(t.Item1 - NetworkLogic.myColumn), Math.Abs(t.Item2 - NetworkLogic.myRow)) == 1);
 		NetworkLogic.tiles[column, row].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = new UnityEngine.Sprite { name = "Health" };
 		foreach (var (x, z) in new[] { (column, row), (column < 7 ? column + 5 : column - 5, row) })
