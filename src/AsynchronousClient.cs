@@ -238,7 +238,10 @@ public class AsynchronousClient : MonoBehaviour {
 
         string recievedData = new string (chars);
 
-        all_game_data_superstring += recievedData;
+        // Update takes frames out of this text on the main thread; without the lock an append made
+        // in between is overwritten and that message is lost.
+        lock (all_game_data_strings)
+            all_game_data_superstring += recievedData;
 
         // Receiving is re-armed only after this read's text is appended, so chunks stay in arrival
         // order.
@@ -265,8 +268,10 @@ public class AsynchronousClient : MonoBehaviour {
         string data;
         // At most one frame is moved into the queue per frame, and only the head of the queue is
         // handled, so a backlog drains one message per frame.
-        if (!String.IsNullOrEmpty (all_game_data_superstring) && ExtractDataString (ref all_game_data_superstring, out data, true)) {
-            all_game_data_strings.Add (data);
+        lock (all_game_data_strings) {
+            if (!String.IsNullOrEmpty (all_game_data_superstring) && ExtractDataString (ref all_game_data_superstring, out data, true)) {
+                all_game_data_strings.Add (data);
+            }
         }
 
         // Every path removes index 0 exactly once: an early return after RemoveAt, the shared

@@ -160,6 +160,7 @@ public class OnlineTests : Fresh
 			Engine.Broadcast("OnApplicationPause", true);
 			if (reconnect)
 			{
+				Thread.Sleep(100); // markAsIdle's answer is read first: unread data makes SocketState report a cut socket as live
 				AsynchronousClient.Instance.DisconnectSocket();
 				Thread.Sleep(100);
 			}
