@@ -106,9 +106,11 @@ public class AsynchronousClient : MonoBehaviour {
             else {
 
                 // Queued messages are discarded because getGameData right after brings the current
-                // state.
-                all_game_data_strings.Clear ();
-                all_game_data_superstring = null;
+                // state. The lock keeps a receive from putting the cleared text back.
+                lock (all_game_data_strings) {
+                    all_game_data_strings.Clear ();
+                    all_game_data_superstring = null;
+                }
 
                 Debug.Log ("Client has resumed the application.");
                 SendData ("{\"type\": \"request\", \"name\": \"markAsNonIdle\"}");
@@ -174,8 +176,10 @@ public class AsynchronousClient : MonoBehaviour {
     }
 
     public bool ConnectToGameServer () {
-        // The old socket is only shut down, not closed, before being replaced.
+        // The old socket is shut down and closed before being replaced.
         DisconnectSocket ();
+        if (clientSocket != null)
+            clientSocket.Close ();
 
         try {
             clientSocket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
@@ -194,9 +198,11 @@ public class AsynchronousClient : MonoBehaviour {
 
         // Unfinished text and queued messages from a previous connection are dropped, so they are
         // never joined to new frames.
-        all_game_data_superstring = string.Empty;
-        all_game_data_strings.Clear ();
-        clientSocket.BeginReceive (buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback (ReceiveCallback), null);
+        lock (all_game_data_strings) {
+            all_game_data_superstring = string.Empty;
+            all_game_data_strings.Clear ();
+        }
+        clientSocket.BeginReceive (buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback (ReceiveCallback), clientSocket);
 
         return true;
     }
@@ -220,11 +226,20 @@ public class AsynchronousClient : MonoBehaviour {
     /// thread in Update.
     /// </summary>
     void ReceiveCallback (IAsyncResult AR) {
-        int recieved = clientSocket.EndReceive (AR);
+        // The read is ended on the socket it was started on, which a reconnect may have replaced.
+        Socket socket = (Socket) AR.AsyncState;
+        int recieved;
+        try {
+            recieved = socket.EndReceive (AR);
+        } catch (Exception e) when (e is SocketException || e is ObjectDisposedException) {
+            // A reset or closed connection ends the receive loop like a closed one.
+            Debug.Log (e.Message);
+            return;
+        }
 
         // Zero bytes means the peer closed the connection. Returning without BeginReceive ends the
-        // receive loop until ConnectToGameServer runs again.
-        if (recieved <= 0)
+        // receive loop until ConnectToGameServer runs again. A replaced socket's text is dropped.
+        if (recieved <= 0 || socket != clientSocket)
             return;
 
         byte[] recData = new byte[recieved];
@@ -244,8 +259,11 @@ public class AsynchronousClient : MonoBehaviour {
             all_game_data_superstring += recievedData;
 
         // Receiving is re-armed only after this read's text is appended, so chunks stay in arrival
-        // order.
-        clientSocket.BeginReceive (buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback (ReceiveCallback), null);
+        // order. A reconnect may have closed the socket since the read ended.
+        try {
+            socket.BeginReceive (buffer, 0, buffer.Length, SocketFlags.None, new AsyncCallback (ReceiveCallback), socket);
+        } catch (ObjectDisposedException) {
+        }
     }
 
     public void SendData (string request) {
@@ -257,7 +275,10 @@ public class AsynchronousClient : MonoBehaviour {
         byte[] msg = Encoding.ASCII.GetBytes (request);
         SocketAsyncEventArgs sockAsync = new SocketAsyncEventArgs ();
         sockAsync.SetBuffer (msg, 0, msg.Length);
-        clientSocket.SendAsync (sockAsync);
+        // The arguments are disposed once the send is done, now or in its Completed event.
+        sockAsync.Completed += (sender, args) => args.Dispose ();
+        if (!clientSocket.SendAsync (sockAsync))
+            sockAsync.Dispose ();
     }
 
 	static Dictionary<string, int> ri;
@@ -452,8 +473,8 @@ public class AsynchronousClient : MonoBehaviour {
 
         if (data.Length > 0) {
             // The first occurrence of the frame text is the one just found, because data begins at
-            // the first START.
-            manyData = manyData.Remove (manyData.IndexOf (data), data.Length);
+            // the first START. Text before it belongs to no frame and goes with it.
+            manyData = manyData.Remove (0, manyData.IndexOf (data) + data.Length);
 
             if (trimmed == true) {
                 // Splitting on both delimiters strips them. "[START]{a}[END]" becomes "{a}".
@@ -465,9 +486,10 @@ public class AsynchronousClient : MonoBehaviour {
     }
 
     public static string GetFirstDataString (string manyData) {
-        if (manyData.Contains (StartDelimeter) && manyData.Contains (EndDelimeter)) {
+        // END is searched from the START position, so an END that comes earlier is skipped, and
+        // without a later END there is no frame yet.
+        if (manyData.Contains (StartDelimeter) && manyData.IndexOf (EndDelimeter, manyData.IndexOf (StartDelimeter)) >= 0) {
             int startIndex = manyData.IndexOf (StartDelimeter);
-            // END is searched from the START position, so an END that comes earlier is skipped.
             int endIndex = manyData.IndexOf (EndDelimeter, startIndex) + EndDelimeter.Length;
             return manyData.Substring (startIndex, endIndex - startIndex);
         }

@@ -148,8 +148,8 @@ public class BattleFieldManager : MonoBehaviour
 			ui_canvas.transform.GetChild(3).gameObject.SetActive(true);
 		}
 
-		// Every second round the health weight drops by one, but never below 1. The pool was built
-		// in Start, so this only changes the value used on the next Start.
+		// Every second round the health weight drops by one, but never below 1. The pool built in
+		// Start begins with the health entries, so one is dropped from its front.
 		if(health_value > 1)
 		{
 			round_counter++;
@@ -157,6 +157,7 @@ public class BattleFieldManager : MonoBehaviour
 			{
 				round_counter = 0;
 				health_value--;
+				effects = new List<string>(effects).GetRange(1, effects.Length - 1).ToArray();
 			}
 		}
 

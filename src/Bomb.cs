@@ -107,10 +107,11 @@ public class Bomb : MonoBehaviour {
 					}
 					
 					else if(Mathf.RoundToInt(my_obj.transform.position.x) - 1 == x_position || Mathf.RoundToInt(my_obj.transform.position.z) - 1 == z_position || 
-					   Mathf.RoundToInt(my_obj.transform.position.x) + 1 == x_position || Mathf.RoundToInt(my_obj.transform.position.z) + 1 == z_position)
+					   Mathf.RoundToInt(my_obj.transform.position.x) + 1 == x_position || Mathf.RoundToInt(my_obj.transform.position.z) + 1 == z_position ||
+					   Mathf.RoundToInt(my_obj.transform.position.x) == x_position && Mathf.RoundToInt(my_obj.transform.position.z) == z_position)
 					{
-						// One tile off on either axis gives 30 x attack_strength. A player on the
-						// exact target tile matches no ring and takes no damage.
+						// One tile off on either axis, or the target tile itself, gives 30 x
+						// attack_strength.
 						if(my_obj.GetComponent<Health>().health > 0)
 						{
 							my_obj.GetComponent<Health>().health = my_obj.GetComponent<Health>().health - 30*players[sequence[random_player]].GetComponent<PerkManager>().attack_strength;

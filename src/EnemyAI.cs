@@ -40,11 +40,11 @@ public class EnemyAI : MonoBehaviour
 				}
 				if(BattleFieldManager.wait_position_change)
 				{
-					// LookRotation is only called when a target exists; a zero target would give a
-					// zero look direction.
-					if(next_position != Vector3.zero)
+					// LookRotation is only called when the target is off this tile; a zero
+					// direction gives no usable rotation.
+					Vector3 relativePos = next_position - transform.position;
+					if(relativePos != Vector3.zero)
 					{
-						Vector3 relativePos = next_position - transform.position;
 						transform.GetChild(1).transform.GetChild(3).transform.rotation = Quaternion.LookRotation(relativePos);
 					}
 

@@ -128,9 +128,9 @@ public class NetworkLogic : MonoBehaviour {
 	/// the target first.
 	/// </summary>
 	IEnumerator MovePlayer (GameObject obj, Vector3 end_position, float time) {
-		// LookRotation needs a non-zero direction; a target of the origin skips turning.
-		if (end_position != Vector3.zero) {
-			Vector3 relativePos = end_position - obj.transform.position;
+		// LookRotation needs a non-zero direction; a target on the player's own tile skips turning.
+		Vector3 relativePos = end_position - obj.transform.position;
+		if (relativePos != Vector3.zero) {
 			obj.transform.GetChild (1).transform.GetChild (3).transform.rotation = Quaternion.LookRotation (relativePos);
 		}
 		float elapsedTime = 0f;
@@ -416,10 +416,10 @@ public class NetworkLogic : MonoBehaviour {
 								int row = Game_data.currentRoundData.ElementAt(i).triggeredPlots.ElementAt(j).triggeredEffects.ElementAt(0).affectedPlotsCoordinates.ElementAt(0).row;
 								int column = Game_data.currentRoundData.ElementAt(i).triggeredPlots.ElementAt(j).triggeredEffects.ElementAt(0).affectedPlotsCoordinates.ElementAt(0).column;
 								RandomDropParticle.end_position = new Vector3 (column, 0, row); 
-								// Same origin check as in MovePlayer: turning towards a zero
-								// direction is skipped.
-								if (RandomDropParticle.end_position != Vector3.zero) {
-									Vector3 relativePos = RandomDropParticle.end_position - players [player_nr].transform.position;
+								// Same check as in MovePlayer: turning towards a zero direction
+								// is skipped.
+								Vector3 relativePos = RandomDropParticle.end_position - players [player_nr].transform.position;
+								if (relativePos != Vector3.zero) {
 									players [player_nr].transform.GetChild (1).transform.GetChild (3).transform.rotation = Quaternion.LookRotation (relativePos);
 								}
 								//zvíře udeří ostatní - animace houpnutí a particl efekt
@@ -483,9 +483,8 @@ public class NetworkLogic : MonoBehaviour {
 									players [afected_player_nr].transform.GetChild (1).transform.GetChild (3).GetComponent<Animator> ().Play ("Hurt");
 									players [afected_player_nr].transform.GetChild (0).GetComponent<FightNumber> ().info = "-" + Game_data.currentRoundData.ElementAt (i).triggeredPlots.ElementAt (j).triggeredEffects.ElementAt (0).affectedPlayers.ElementAt (0).damageAmount.ToString();
 								
-									// This subtracts damageAmount where the other damage paths
-									// subtract appliedDamageAmount.
-									NetworkPerkManager.players_hp [afected_player_nr] -= Game_data.currentRoundData.ElementAt (i).triggeredPlots.ElementAt (j).triggeredEffects.ElementAt (0).affectedPlayers.ElementAt (0).damageAmount;
+									// Like the other damage paths, this subtracts appliedDamageAmount.
+									NetworkPerkManager.players_hp [afected_player_nr] -= Game_data.currentRoundData.ElementAt (i).triggeredPlots.ElementAt (j).triggeredEffects.ElementAt (0).affectedPlayers.ElementAt (0).appliedDamageAmount;
 									GetComponent<NetworkPerkManager> ().UpdateHud ();
 								
 									players [afected_player_nr].transform.GetChild (0).GetComponent<Animation> ().Stop ("Battle score");
@@ -988,9 +987,9 @@ public class NetworkLogic : MonoBehaviour {
 			// show stats win/lose in a list
 			for (int x = 0; x < 4; x++) {
 				
-				// Marks the winner's row, found by player number minus one; it does not depend on
-				// x, so it is set again on each pass.
-				game_over_canvas.transform.GetChild (2).transform.GetChild (Game_data.places.ElementAt(0).playerNr-1).transform.GetChild (0).gameObject.SetActive (true);
+				// Marks the winner's row: rows follow the places, so it is the first row; it does
+				// not depend on x, so it is set again on each pass.
+				game_over_canvas.transform.GetChild (2).transform.GetChild (0).transform.GetChild (0).gameObject.SetActive (true);
 				game_over_canvas.transform.GetChild (2).transform.GetChild (x).transform.GetChild (3).GetComponent<Text> ().text = Game_data.places.ElementAt (x).place.ToString();
 				game_over_canvas.transform.GetChild (2).transform.GetChild (x).transform.GetChild (1).GetComponent<Text> ().text = Game_data.places.ElementAt (x).displayName;
 				game_over_canvas.transform.GetChild (2).transform.GetChild (x).transform.GetChild (1).GetComponent<Text> ().color = text_colors [Game_data.places.ElementAt (x).playerNr-1];

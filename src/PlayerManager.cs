@@ -48,11 +48,10 @@ public class PlayerManager : MonoBehaviour {
 
 				if (BattleFieldManager.wait_position_change == true) {
 
-					// LookRotation with a zero vector gives no usable rotation. This check covers
-					// only a target at the world origin, not a target equal to the current
-					// position.
-					if (next_position != Vector3.zero) {
-						Vector3 relativePos = next_position - transform.position;
+					// LookRotation with a zero vector gives no usable rotation, so a target equal
+					// to the current position skips turning.
+					Vector3 relativePos = next_position - transform.position;
+					if (relativePos != Vector3.zero) {
 						this.transform.GetChild(1).transform.GetChild(3).transform.rotation = Quaternion.LookRotation (relativePos);
 					}
 

@@ -32,6 +32,11 @@ public class PlayerPlacementManager : MonoBehaviour {
 		winner_list2.Clear ();
 
 		ResetPlayerArray ();
+		// The living players' tiles are taken, so ChooseValidTile pushes no loser onto one.
+		foreach (GameObject player in players) {
+			if (player.GetComponent<Health> ().health > 0)
+				player_locations [Mathf.RoundToInt (player.transform.position.x), Mathf.RoundToInt (player.transform.position.z)] = 1;
+		}
 
 		for (int x = 0; x < 4; x++) {
 
@@ -178,8 +183,8 @@ public class PlayerPlacementManager : MonoBehaviour {
 			obj.transform.position = new Vector3 (Mathf.RoundToInt (obj.transform.position.x + x), 0, (float)Mathf.RoundToInt (obj.transform.position.z + z));
 			player_locations[(int)obj.transform.position.x,(int)obj.transform.position.z] = 1;
 			// The loser faces the winner of its own fight.
-			if (winner.transform.position != Vector3.zero) {
-				Vector3 relativePos = winner.transform.position - obj.transform.position;
+			Vector3 relativePos = winner.transform.position - obj.transform.position;
+			if (relativePos != Vector3.zero) {
 				obj.transform.GetChild (1).transform.GetChild (3).transform.rotation = Quaternion.LookRotation (relativePos);
 			}
 		}

@@ -102,7 +102,7 @@ public class PowerUpManager : MonoBehaviour {
 			// but trigger no effect.
 			if (players[sequence[random_player]].GetComponent<Health>().health > 0 && BattleFieldManager.players_left > 1) {
 
-				if (BattleFieldManager.tile_values[x_position, z_position] != "teleport" || BattleFieldManager.tile_values[x_position, z_position] != "empty") {
+				if (BattleFieldManager.tile_values[x_position, z_position] != "teleport" && BattleFieldManager.tile_values[x_position, z_position] != "empty") {
 					players[sequence[random_player]].transform.GetChild(0).GetComponent<Animation>().Stop("Battle score");
 					players[sequence[random_player]].transform.GetChild(0).GetComponent<Animation>().Play("Battle score");
 				}

@@ -39,11 +39,11 @@ public class RandomDrop : MonoBehaviour {
 		chosen_enemy = enemies[Random.Range(0, enemies.Count)];
 		RandomDropParticle.end_position = new Vector3(chosen_enemy.transform.position.x, 0, chosen_enemy.transform.position.z);
 		
-		// A zero vector would give LookRotation nothing to face, so the turn is skipped at the
-		// origin.
-		if(RandomDropParticle.end_position != Vector3.zero)
+		// A zero vector would give LookRotation nothing to face, so the turn is skipped when the
+		// target stands on the attacker's tile.
+		Vector3 relativePos = RandomDropParticle.end_position - players[sequence[random_player]].transform.position;
+		if(relativePos != Vector3.zero)
 		{
-			Vector3 relativePos = RandomDropParticle.end_position - players[sequence[random_player]].transform.position;
 			players[sequence[random_player]].transform.GetChild(1).transform.GetChild(3).transform.rotation = Quaternion.LookRotation(relativePos);
 		}
 		

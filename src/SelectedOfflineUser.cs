@@ -14,6 +14,11 @@ public class SelectedOfflineUser : MonoBehaviour {
 
 		// Int Random.Range excludes 5, giving 1 to 4.
 		selected_user = Random.Range (1, 5);
+		// Each fighter's Start picks again, so the markers are dimmed first and only the last
+		// pick is lit.
+		for (int i = 1; i < 5; i++) {
+			players [i].transform.GetChild (1).GetComponent<SpriteRenderer> ().color = new Color32 (255, 255, 255, 25);
+		}
 		players [selected_user].transform.GetChild (1).GetComponent<SpriteRenderer> ().color = new Color32 (255, 255, 255, 255);
 	}
 

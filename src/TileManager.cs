@@ -126,9 +126,9 @@ public class TileManager : MonoBehaviour
     }
     void OnTouchStay()
     {
-        // During the tutorial, holding a highlighted tile slows time to a quarter. OnTouchExit and
-        // OnTouchUp restore it to 1.
-        if (transform.GetChild(6).gameObject.activeSelf == true && PlayerPrefs.GetInt("Tutorial") == 1)
+        // During the tutorial, holding a highlighted tile slows time to a quarter, unless the game
+        // is paused. OnTouchExit and OnTouchUp restore it to 1.
+        if (transform.GetChild(6).gameObject.activeSelf == true && PlayerPrefs.GetInt("Tutorial") == 1 && Time.timeScale != 0)
         {
             Time.timeScale = 0.25f;
         }
@@ -262,7 +262,7 @@ public class TileManager : MonoBehaviour
     /// runs.
     /// </summary>
     void OnTouchExit() {
-        if (PlayerPrefs.GetInt("Tutorial") == 1)
+        if (PlayerPrefs.GetInt("Tutorial") == 1 && Time.timeScale != 0)
         {
             Time.timeScale = 1f;
         }
@@ -306,7 +306,7 @@ public class TileManager : MonoBehaviour
     /// </summary>
     void OnTouchUp()
     {
-        if (PlayerPrefs.GetInt("Tutorial") == 1)
+        if (PlayerPrefs.GetInt("Tutorial") == 1 && Time.timeScale != 0)
         {
             Time.timeScale = 1f;
         }

@@ -33,8 +33,8 @@ public class UserDataOnDevice : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Returns null when no file exists; a corrupt file or unexpected type throws from Deserialize
-	/// and leaves the stream open.
+	/// Returns null when no file exists; a corrupt file or unexpected type throws from Deserialize,
+	/// and the stream is closed all the same.
 	/// </summary>
 	public static PersistentUserData Load()
 	{
@@ -47,8 +47,15 @@ public class UserDataOnDevice : MonoBehaviour
 		BinaryFormatter bf = new BinaryFormatter();
 		bf.Binder = new UserDataBinder();
 		FileStream file = File.Open( file_path, FileMode.Open );
-		PersistentUserData pu_data = (PersistentUserData)bf.Deserialize(file);
-		file.Close();
+		PersistentUserData pu_data;
+		try
+		{
+			pu_data = (PersistentUserData)bf.Deserialize(file);
+		}
+		finally
+		{
+			file.Close();
+		}
 		
 		return pu_data;
 	}

@@ -41,7 +41,7 @@ public class uiUserProfile : MonoBehaviour
 	}
 
     public bool ValidateTextInput () {
-        int length = usernameInput.text.Length;
+        int length = inputField.text.Length;
         if (4 < length && length <= 20) {
             return true;
         }

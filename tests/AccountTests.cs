@@ -82,6 +82,7 @@ public class AccountTests : Fresh
 		{
 			var input = GameObject.Find("Username");
 			input.GetComponent<InputField>().text = input.GetComponent<Text>().text = name;
+			Engine.Step();
 			Press("UpdateDisplayName", "Profile");
 			Assert.Equal(accepted, account.display_name == name);
 			Assert.Equal(accepted, GameObject.Find("Alert").transform.GetChild(0).gameObject.activeSelf == false);

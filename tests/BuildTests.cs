@@ -17,6 +17,12 @@ public class BuildTests : Fresh
 		Assert.True(AsynchronousClient.ExtractDataString(ref stream, out string third, true));
 		Assert.Equal(new[] { "{\"b\":2}", "{\"c\":3}" }, new[] { second, third });
 		Assert.Equal(string.Empty, stream);
+
+		stream = "9}[END][START]{\"d\""; // a frame's tail left after a resume cleared its head, then the next frame's head
+		Assert.False(AsynchronousClient.ExtractDataString(ref stream, out _, true));
+		stream += ":4}[END]";
+		Assert.True(AsynchronousClient.ExtractDataString(ref stream, out string fourth, true));
+		Assert.Equal(("{\"d\":4}", string.Empty), (fourth, stream));
 	}
 
 	[Fact]

@@ -135,6 +135,13 @@ public class OfflineTests : Fresh
 			var turned = loser.transform.GetChild(1).GetChild(3).rotation;
 			Assert.Equal((facing.y, facing.w), (turned.y, turned.w));
 		}
+
+		Offline(); // frozen fighters in a corner: the loser's one free neighbour is (1, 1)
+		Place((0, 0), (0, 0), (1, 0), (0, 1));
+		foreach (var p in players) Perks(p).freeze = 2;
+		field.GetComponent<PlayerPlacementManager>().FightLogic();
+		Run(1.1f);
+		Assert.Contains((1, 1), players.Select(Tile));
 	}
 
 	[Fact]
@@ -245,6 +252,8 @@ public class OfflineTests : Fresh
 		Assert.Equal(new[] { 100, 70, 70, 100 }, Attack<Laser>(1.8f, (7, 4), (0, 2), (8, 3)));
 		Offline();
 		Assert.Equal(new[] { 100, 70, 80, 90 }, Attack<Bomb>(1.3f, (8, 1), (9, 3), (10, 2)));
+		Offline();
+		Assert.Equal(new[] { 100, 70, 100, 100 }, Attack<Bomb>(1.3f, (7, 2), (0, 0), (14, 4)));
 		Offline();
 		Perks(players[2]).shield = 2;
 		Assert.Equal(new[] { 100, 70, 100, 70 }, Attack<Nuclear>(1.3f, (0, 0), (14, 4), (3, 3)));

@@ -155,13 +155,27 @@ public class OnlineTests : Fresh
 	{
 		Lobby();
 		Assert.True(Until(Choosing));
-		foreach (bool reconnect in new[] { false, true })
+		foreach (string cut in new[] { null, "shut down", "reset by the peer" })
 		{
+			bool reconnect = cut != null;
 			Engine.Broadcast("OnApplicationPause", true);
 			if (reconnect)
 			{
 				Thread.Sleep(100); // markAsIdle's answer is read first: unread data makes SocketState report a cut socket as live
-				AsynchronousClient.Instance.DisconnectSocket();
+				if (cut == "shut down") AsynchronousClient.Instance.DisconnectSocket();
+				else
+				{
+					var peer = new TcpListener(System.Net.IPAddress.Loopback, 0);
+					peer.Start();
+					int port = ProjectConfig.port;
+					ProjectConfig.port = ((System.Net.IPEndPoint)peer.LocalEndpoint).Port;
+					AsynchronousClient.Instance.ConnectToGameServer();
+					ProjectConfig.port = port;
+					var accepted = peer.AcceptSocket();
+					accepted.LingerState = new LingerOption(true, 0);
+					accepted.Close();
+					peer.Stop();
+				}
 				Thread.Sleep(100);
 			}
 			NetworkLogic.tiles[7, 4].transform.GetChild(2).GetComponent<SpriteRenderer>().sprite = null;

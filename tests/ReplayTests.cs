@@ -87,6 +87,20 @@ public class ReplayTests : Fresh
 	}
 
 	[Fact]
+	public void TheResultsListThePlacesWithTheWinnerMarkedOnTheFirstRow()
+	{
+		Online();
+		var message = System.Text.Json.Nodes.JsonNode.Parse(Message("gameIsOver", "[]", new[] { 0, 0, 100, 0 }))!;
+		message["places"] = System.Text.Json.Nodes.JsonNode.Parse("[" + string.Join(",", new[] { 3, 1, 4, 2 }.Select((nr, i) => "{\"playerNr\": " + nr + ", \"place\": " + (i + 1) + ", \"displayName\": \"P" + nr + "\"}")) + "]");
+		AsynchronousClient.game_data = message.ToJsonString();
+		(NetworkLogic.game_ended, AsynchronousClient.update_events) = (true, true);
+		for (int frame = 0; frame < 150 && GameObject.Find("Results") == null; frame++) Engine.Step();
+		var rows = Enumerable.Range(1, 4).Select(i => GameObject.Find("Row " + i).transform).ToArray();
+		Assert.Equal(new[] { "P3", "P1", "P4", "P2" }, rows.Select(row => row.GetChild(1).GetComponent<UnityEngine.UI.Text>().text));
+		Assert.Equal(new[] { true, false, false, false }, rows.Select(row => row.GetChild(0).gameObject.activeSelf));
+	}
+
+	[Fact]
 	public void EachEffectIsReplayedOnItsFighters()
 	{
 		Online();

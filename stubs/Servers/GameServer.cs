@@ -394,7 +394,7 @@ public class GameServer
 
 		var triggered = new List<object>();
 		foreach (var fighter in Living(game).OrderBy(f => random.Next()).ToList())
-			if (fighter.alive) triggered.Add(Trigger(game, fighter));
+			if (fighter.alive && Living(game).Count > 1) triggered.Add(Trigger(game, fighter)); // a decided match triggers nothing more: a freeze or drop needs an enemy
 		events.Add(new Dictionary<string, object> { ["name"] = "triggerPlotsEffects", ["triggeredPlots"] = triggered });
 
 		for (int row = 0; row < Rows; row++)
