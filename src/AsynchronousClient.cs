@@ -281,8 +281,6 @@ public class AsynchronousClient : MonoBehaviour {
             sockAsync.Dispose ();
     }
 
-	static Dictionary<string, int> ri;
-
     void Update () {
         UpdateMusic ();
 
