@@ -638,10 +638,10 @@ public class NetworkLogic : MonoBehaviour {
 		//počet hracích ploušku
 		for (int j = 0; j < 5; j++){
 			for (int i = 0; i < 15; i++){
-				if (Game_data.gameData.@field.plots [j] [i].players.Count > 0) {
+				if (Game_data.gameData.field.plots [j] [i].players.Count > 0) {
 					
 					//play corresponding SFX and animations for each player...
-					Players player_data = Game_data.gameData.@field.plots [j] [i].players [0];
+					Players player_data = Game_data.gameData.field.plots [j] [i].players [0];
 					int player_number = player_data.nr;
 
 					//HP update
@@ -649,7 +649,7 @@ public class NetworkLogic : MonoBehaviour {
 					GetComponent<NetworkPerkManager>().UpdateHud();
 
 					//Check if player is alive, dont show dead players
-					if (Game_data.gameData.@field.plots[j][i].players[0].isAlive){
+					if (Game_data.gameData.field.plots[j][i].players[0].isAlive){
 						players[player_number].gameObject.SetActive(true);
 						players[player_number].gameObject.transform.position = new Vector3(i, 0, j);
 					}
@@ -702,20 +702,20 @@ public class NetworkLogic : MonoBehaviour {
 
 					//DEBUFS AND BUFFS UPDATE to collections
 					for (int pd = 0; pd < player_data.buffs.Count; pd++){
-						if (Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffShield"){
-							NetworkPerkManager.players_shield[player_number] = Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
-						} else if (Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffSpeed"){
-							NetworkPerkManager.players_range[player_number] = Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
-						} else if (Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffInvisibility"){
-							NetworkPerkManager.players_invisibility[player_number] = Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
-						} else if (Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffDoubleDamage"){
-							NetworkPerkManager.players_strength[player_number] = Game_data.gameData.@field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
+						if (Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffShield"){
+							NetworkPerkManager.players_shield[player_number] = Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
+						} else if (Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffSpeed"){
+							NetworkPerkManager.players_range[player_number] = Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
+						} else if (Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffInvisibility"){
+							NetworkPerkManager.players_invisibility[player_number] = Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
+						} else if (Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).name == "buffDoubleDamage"){
+							NetworkPerkManager.players_strength[player_number] = Game_data.gameData.field.plots[j][i].players[0].buffs.ElementAt(pd).duration;
 						}
 						GetComponent<NetworkPerkManager>().UpdateHud();
 					}
 					for (int pd = 0; pd < player_data.debuffs.Count; pd++){
-						if (Game_data.gameData.@field.plots[j][i].players[0].debuffs.ElementAt(pd).name == "debuffFreeze"){
-							NetworkPerkManager.players_frozen[player_number] = Game_data.gameData.@field.plots[j][i].players[0].debuffs.ElementAt(pd).duration;
+						if (Game_data.gameData.field.plots[j][i].players[0].debuffs.ElementAt(pd).name == "debuffFreeze"){
+							NetworkPerkManager.players_frozen[player_number] = Game_data.gameData.field.plots[j][i].players[0].debuffs.ElementAt(pd).duration;
 						}
 						GetComponent<NetworkPerkManager>().UpdateHud();
 					}
@@ -723,11 +723,11 @@ public class NetworkLogic : MonoBehaviour {
 
 
 				//display effects according to next move on the field
-				if(Game_data.gameData.@field.plots[j][i].effects.Count > 0){
+				if(Game_data.gameData.field.plots[j][i].effects.Count > 0){
 					// Only the first effect on a plot picks its icon; alpha 200 on the board
 					// against 100 on the preview row marks which one is live.
-					string name = Game_data.gameData.@field.plots[j][i].effects[0].name;
-					string target = Game_data.gameData.@field.plots[j][i].effects[0].target;
+					string name = Game_data.gameData.field.plots[j][i].effects[0].name;
+					string target = Game_data.gameData.field.plots[j][i].effects[0].target;
 
 					if (name == "selfHeal")
 					{
@@ -837,9 +837,9 @@ public class NetworkLogic : MonoBehaviour {
 		// Same icon choice for the preview row, at half the board alpha, so upcoming effects look
 		// dimmer.
 		for (int j = 0; j < 15; j++){
-			if(Game_data.gameData.@field.nextRow[j].effects.Count > 0) {
-				string name = Game_data.gameData.@field.nextRow[j].effects[0].name;
-				string target = Game_data.gameData.@field.nextRow[j].effects[0].target;
+			if(Game_data.gameData.field.nextRow[j].effects.Count > 0) {
+				string name = Game_data.gameData.field.nextRow[j].effects[0].name;
+				string target = Game_data.gameData.field.nextRow[j].effects[0].target;
 
 				if (name == "selfHeal")
 				{
