@@ -131,7 +131,7 @@ public class PlayerPlacementManager : MonoBehaviour {
 			winner_list [0].transform.GetChild (1).transform.GetChild (3).GetComponent<Animator> ().Play("Hit");
 			winner_list [0].transform.GetChild (0).GetComponent<FightNumber> ().info = string.Empty;
 			// Snaps the winner to whole tile coordinates with y set to 0.
-			winner_list [0].transform.position = new Vector3 (Mathf.RoundToInt(winner_list [0].transform.position.x), 0, (float)Mathf.RoundToInt (winner_list [0].transform.position.z));
+			winner_list [0].transform.position = new Vector3 (Mathf.RoundToInt(winner_list [0].transform.position.x), 0, Mathf.RoundToInt (winner_list [0].transform.position.z));
 
 			yield return new WaitForSeconds (0.5f);
 
@@ -142,7 +142,7 @@ public class PlayerPlacementManager : MonoBehaviour {
 
 			winner_list2 [0].transform.GetChild (1).transform.GetChild (3).GetComponent<Animator> ().Play("Hit");
 			winner_list2 [0].transform.GetChild (0).GetComponent<FightNumber> ().info = string.Empty;
-			winner_list2 [0].transform.position = new Vector3 (Mathf.RoundToInt(winner_list2 [0].transform.position.x), 0, (float)Mathf.RoundToInt (winner_list2 [0].transform.position.z));
+			winner_list2 [0].transform.position = new Vector3 (Mathf.RoundToInt(winner_list2 [0].transform.position.x), 0, Mathf.RoundToInt (winner_list2 [0].transform.position.z));
 
 			yield return new WaitForSeconds (0.5f);
 
@@ -180,7 +180,7 @@ public class PlayerPlacementManager : MonoBehaviour {
 			ChooseValidTile (obj, winner);
 		} else {
 			obj.transform.GetChild (1).transform.GetChild (3).GetComponent<Animator> ().Play ("Lost fight");
-			obj.transform.position = new Vector3 (Mathf.RoundToInt (obj.transform.position.x + x), 0, (float)Mathf.RoundToInt (obj.transform.position.z + z));
+			obj.transform.position = new Vector3 (Mathf.RoundToInt (obj.transform.position.x + x), 0, Mathf.RoundToInt (obj.transform.position.z + z));
 			player_locations[(int)obj.transform.position.x,(int)obj.transform.position.z] = 1;
 			// The loser faces the winner of its own fight.
 			Vector3 relativePos = winner.transform.position - obj.transform.position;
