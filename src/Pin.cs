@@ -44,9 +44,6 @@ public class Pin : MonoBehaviour {
 		if(PlayerPrefs.GetInt("Sound fx state") == 0)
 			this.GetComponent<PowerUpManager>().sound_fx[12].Play();
 		
-		// index is counted per player but never read.
-		int index = 0;
-		
 		foreach(GameObject my_obj in players)
 		{
 			if(my_obj.name != players[sequence[random_player]].name && my_obj.GetComponent<PerkManager>().shield <= 0)
@@ -76,8 +73,6 @@ public class Pin : MonoBehaviour {
 					}
 				}
 			}
-			
-			index = index + 1;
 		}
 	}
 }
