@@ -83,14 +83,14 @@ public class EnemyAI : MonoBehaviour
 	void NextPosition() //Ievieto vieta, ko vajadz lec
 	{
 		//Panem x,z koordinatu no konkreta playera positiona
-		int max_z = (2 + GetComponent<PerkManager>().extra_length);
+		int jump_length = (2 + GetComponent<PerkManager>().extra_length);
 
 		int pos_a_x = Mathf.RoundToInt(transform.position.x);
 		int pos_b_x = Mathf.RoundToInt(transform.position.x);
 		int pos_a_z = Mathf.RoundToInt(transform.position.z);
 		int pos_b_z = Mathf.RoundToInt(transform.position.z);
 
-		for(int i = 0; i < max_z; i++)
+		for(int i = 0; i < jump_length; i++)
 		{
 			if(pos_a_x < 14)
 				pos_a_x++;
